@@ -1,0 +1,67 @@
+using UnityEngine;
+
+namespace FensaTra{
+	/// <summary>
+	/// Lazily finds or creates one component of type T; the object it creates survives scene loads.
+	/// </summary>
+	public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+	{
+		private static T _instance;
+	    private static object _lock = new object();
+	    private static bool applicationIsQuitting = false;
+	    public static T Instance
+	    {
+	        get
+	        {
+	            // After any instance is destroyed this returns null, so callers during shutdown
+	            // must handle null instead of spawning a new object.
+	            if (applicationIsQuitting) {
+	                return null;
+	            }
+
+	            lock(_lock)
+	            {
+	                if (_instance == null)
+	                {
+	                    _instance = (T) FindObjectOfType(typeof(T));
+
+	                    // With duplicates in the scene the first one found is returned and no new
+	                    // object is created.
+	                    if (FindObjectsOfType(typeof(T)).Length > 1)
+	                    {
+	                        return _instance;
+	                    }
+
+	                    if (_instance == null)
+	                    {
+	                        GameObject singleton = new GameObject();
+	                        _instance = singleton.AddComponent<T>();
+	                        singleton.name = "(singleton) " + typeof(T).ToString();
+
+	                        DontDestroyOnLoad(singleton);
+	                    }
+	                }
+
+	                return _instance;
+	            }
+	        }
+		}
+
+	    /// <summary>
+	    /// Any destroy, not only quitting, sets the flag, and it is static, so Instance stays null
+	    /// afterward.
+	    /// </summary>
+	    public void OnDestroy () {
+	        applicationIsQuitting = true;
+	    }
+	}
+	public class UIBase : MonoBehaviour
+    {
+        public virtual void Open() {
+            gameObject.SetActive(true);
+        }
+        public virtual void Close() {
+            gameObject.SetActive(false);
+        }
+    }
+}
