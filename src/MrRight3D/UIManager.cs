@@ -352,12 +352,12 @@ namespace MrRight3D
 		}
 
 		/// <summary>
-		/// Opens the first window of the given type. Returns null for NONE, or if the windows have
+		/// Opens the first window of the given type. Returns null for Empty, or if the windows have
 		/// not been built.
 		/// </summary>
 		public WindowBase PopWindow(UIWindow window)
 		{
-			if(_windowList == null || window == UIWindow.NONE)
+			if(_windowList == null || window == UIWindow.Empty)
 				return null;
 
 			for (int i=0;i<_windowList.Count;i++)
