@@ -218,19 +218,26 @@ namespace Host
             if (note != null) sb.Append("! ").Append(note).Append('\n');
             string logs = _out.ToString();
             _out.GetStringBuilder().Clear();
-            string prev = null;
+            string prev = null, first = null;
             int rep = 0;
             var lines = new List<string>();
             foreach (string l in logs.Split('\n').Select(x => x.TrimEnd('\r')).Where(x => x.Length > 0))
             {
-                // Repeats (and the loader's percent, each frame) collapse into the last line with a count.
-                if (prev != null && (l == prev || l.StartsWith(Percent) && prev.StartsWith(Percent))) { lines[lines.Count - 1] = l + " (x" + (++rep + 1) + ")"; prev = l; continue; }
-                prev = l;
+                // Repeats collapse into one line with a count; so does the loader's percent (each frame), first .. last.
+                bool percent = l.StartsWith(Percent) && prev != null && prev.StartsWith(Percent);
+                if (l == prev || percent)
+                {
+                    lines[lines.Count - 1] = (percent ? first + " .. " + l.Substring(Percent.Length + 1) : l) + " (x" + (++rep + 1) + ")";
+                    prev = l;
+                    continue;
+                }
+                prev = first = l;
                 rep = 0;
                 lines.Add(l);
             }
             List<GameObject> screens = Screens();
-            sb.Append("screens: ").Append(string.Join(", ", screens.Select(s => s.name))).Append(_ui.touchMask.activeSelf ? " (touch blocked)" : "").Append('\n');
+            sb.Append("screens: ").Append(string.Join(", ", screens.Select(s => s.name))).Append(_ui.touchMask.activeSelf ? " (touch blocked)" : "")
+                .Append(", font: ").Append(_ui.currentFont.name).Append('\n');
             var clickable = new HashSet<Selectable>(Find<Selectable>(b => b.interactable));
             foreach (GameObject s in screens)
             {
@@ -241,9 +248,9 @@ namespace Host
                 var images = s.GetComponentsInChildren<Image>().Where(i => i.sprite != null && Visible(i.transform))
                     .Select(i => i.name + "=" + (i.sprite.texture != null ? i.sprite.texture.width + "x" + i.sprite.texture.height : i.sprite.name));
                 sb.Append("  ").Append(s.name).Append(" [").Append(string.Join(" ", anims)).Append("]");
-                if (images.Any()) sb.Append(" images: ").Append(string.Join(" ", images));
                 if (texts.Any()) sb.Append(" texts: ").Append(string.Join(" | ", texts));
                 if (buttons.Any()) sb.Append(" buttons: ").Append(string.Join(" ", buttons));
+                if (images.Any()) sb.Append(" images: ").Append(string.Join(" ", images));
                 sb.Append('\n');
             }
             if (screens.Any(s => s.name == "InGameUI" || s.name == "GameWinUI" || s.name == "GameOverUI")) World(sb);
@@ -252,7 +259,7 @@ namespace Host
             return sb.ToString();
         }
 
-        /// The 3D side: the game state, the player, reached checkpoints and the coat stage.
+        /// The level: the game state, the player and the checkpoints reached.
         static void World(StringBuilder sb)
         {
             GameManager gm = GameManager.Instance;
@@ -268,6 +275,7 @@ namespace Host
             }
         }
 
+        /// The coat stage, when shown, and the camera looking at it.
         static void Stage(StringBuilder sb)
         {
             CharacterManager cm = CharacterManager.Instance;

@@ -50,7 +50,7 @@ namespace Host
         {
             GameObject root = Go("Level" + n, prefabs);
             Transform t = root.transform;
-            Add<LevelConfig>(root, "life", 2 + n % 2, "starTime", 7f, "starCollection", 0, "popRate", n % 5 == 2);
+            Add<LevelConfig>(root, "life", 2 + n % 2, "starTime", 7f, "starCollection", n % 5 == 0 ? 1 : 0, "popRate", n % 5 == 2);
             Go("StartPoint", t);
             // Middle lane: a wall ahead, walls at the sides of the two side lanes.
             Box("wallAhead", t, 0, 4.75f, 7, 0.5f, "Obstacle");

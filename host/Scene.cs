@@ -55,13 +55,15 @@ namespace Host
             Root("ShareManager", typeof(ShareManager));
 
             GameObject ui = Root("UIManager");
-            GameObject Canvas(string n) { GameObject c = UI(n, ui.transform, typeof(Canvas)); return c; }
+            GameObject Canvas(string n) { return UI(n, ui.transform, typeof(Canvas)); }
             GameObject back = Canvas("BackCanvas"), mid = Canvas("MidCanvas"), front = Canvas("FrontCanvas");
             // The front canvas holds the front screens only (UIManager clears it); the rest sits on the middle one.
             Transform panels = UI("Panels", mid.transform).transform, windows = UI("Windows", mid.transform).transform;
             GameObject mask = Img("TouchMask", mid.transform).gameObject;
             var fonts = new List<Font>();
             foreach (string lang in UIManager.FONT_LANG_ORDERS) fonts.Add(new Font("Font " + lang));
+            // The back key acts on the last active screen of a list, so overlays come after what they cover (the snow,
+            // which outlives the home screen, first; the story, shown over the gallery, last), the loading window last.
             GameObject[] panelPrefabs = { Snow(), Home(), SelectLevel(), ClothesShop(), Setting(), Movie(), InGame(), GameWin(), GameOver(), Story() };
             GameObject[] windowPrefabs = { NotificationBar(), OkWin("PaymentWindow", UIWindow.Payment, "Remove ads and get unlimited lives?"),
                 OkWin("NewClothWindow", UIWindow.NewCloth, "", ""), OkWin("RateWindow", UIWindow.Rate, "Enjoying the game? Rate it!"),

@@ -189,14 +189,14 @@ namespace MrRight3D
         {
             Singleton<UIManager>.Instance.DisableUITouch();
             Singleton<GameManager>.Instance.playerData.MoviePlayEnd(_movieId);
+            // Undoes the PauseSound done in Open.
+            if (Singleton<GameManager>.Instance.playerData.isSoundEnable)
+            {
+                Singleton<SoundManager>.Instance.ResumeSound();
+            }
             switch (_enterType)
             {
                 case StoryEnterType.BeforeLevel:
-                    // Undoes the PauseSound done in Open.
-                    if (Singleton<GameManager>.Instance.playerData.isSoundEnable)
-                    {
-                        Singleton<SoundManager>.Instance.ResumeSound();
-                    }
                     Singleton<UIManager>.Instance.Open<InGameUI>();
                     break;
                 case StoryEnterType.AfterLevel:
