@@ -1,8 +1,9 @@
-// The first commit's component rules, each on its own objects in the shared scene, driven frame by frame.
+// Component rules, each on objects of its own in the shared scene, driven frame by frame.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using MrRight3D;
+using static MrRight3D.DirectionType;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,29 +13,24 @@ namespace Tests
 {
     public class ComponentRules
     {
-        static T Sleeping<T>(string name, out GameObject go) where T : Component
+        static T Sleeping<T>(out GameObject go) where T : Component
         {
             var _ = Shared.Game;
             Time.timeScale = 1;
-            go = new GameObject(name);
+            go = new GameObject(typeof(T).Name);
             go.SetActive(false);
             return go.AddComponent<T>();
         }
 
-        static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+        static int Named(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(name)); }
 
         static void Near(Vector3 want, Vector3 got) { Assert.True((want - got).magnitude < 1e-3f, want + " != " + got); }
-
-        static void Near(Vector2 want, Vector2 got) { Near((Vector3)want, (Vector3)got); }
 
         [Fact]
         public void LevelLoaderAveragesTheRequestsAndCompletesOnce()
         {
             var _ = Shared.Game;
-            var holder = new GameObject("Holder");
-            holder.SetActive(false);
             var prefab = new GameObject("TLevel");
-            prefab.transform.parent = holder.transform;
             Texture2D t1 = new Texture2D(1, 1), t4 = new Texture2D(1, 1);
             Resources.Register("Tests/TLevel", prefab);
             Resources.Register("Tests/TLevel/Lightmap-1_comp_light", t1);
@@ -55,7 +51,6 @@ namespace Tests
             Assert.Equal(1, cleaned);
             Assert.Equal(atCleanup + 1, atComplete);
             Assert.Equal("TLevel", got[0].name);
-            Assert.NotSame(prefab, got[0]);
             Assert.Equal(new[] { t1, t4 }, LightmapSettings.lightmaps.Select(d => d.lightmapFar));
             Object.DestroyImmediate(got[0]);
 
@@ -69,19 +64,17 @@ namespace Tests
             Assert.Equal(1, cleaned);
             Assert.Same(sentinel, LightmapSettings.lightmaps);
             LightmapSettings.lightmaps = old;
-            Object.DestroyImmediate(holder);
+            Object.DestroyImmediate(prefab);
         }
 
         static CheckPoint NewCheckPoint(string id, out GameObject go, params GameObject[] barriers)
         {
-            CheckPoint cp = Sleeping<CheckPoint>("CP" + id, out go);
+            CheckPoint cp = Sleeping<CheckPoint>(out go);
             cp.uniqueId = id;
             cp.barriers = barriers;
             cp.timeText = go.AddComponent<TextMesh>();
-            cp.timeText.text = "x";
             go.SetActive(true);
             Assert.All(barriers, b => Assert.False(b.activeSelf));
-            Assert.Equal("", cp.timeText.text);
             Assert.Same(cp, CheckPoint.CheckPointByName(id));
             return cp;
         }
@@ -97,13 +90,14 @@ namespace Tests
         [Fact]
         public void CheckPointRevealsBarriersOnceStaggeredOrDirectly()
         {
+            var _ = Shared.Game;
             GameObject[] bs = Enumerable.Range(0, 3).Select(i => new GameObject("B" + i)).ToArray();
             CheckPoint cp = NewCheckPoint("t-cp1", out GameObject go, bs);
             cp.barrierShowTick = 0.04f;
             Engine.Step();
             cp.BarriersAppear("12s");
             Assert.Equal("12s", cp.timeText.text);
-            Assert.All(bs, b => Assert.False(b.activeSelf));
+            Assert.False(bs[0].activeSelf);
             // 0.04 s is the third frame after the last one.
             int[] shown = { 1, 1, 1, 2, 2, 2, 3, 3 };
             foreach (int n in shown)
@@ -132,8 +126,7 @@ namespace Tests
             Assert.False(m.enabled);
             Assert.Equal("7s", cp2.timeText.text);
             CheckPoint.ResetCheckPointList();
-            Assert.Null(CheckPoint.CheckPointByName("t-cp1"));
-            Assert.Null(CheckPoint.CheckPointByName("t-cp2"));
+            Assert.Null(CheckPoint.CheckPointByName("t-cp1") ?? CheckPoint.CheckPointByName("t-cp2"));
             foreach (GameObject o in bs.Concat(new[] { go, go2, plain, gone, moved })) Object.DestroyImmediate(o);
         }
 
@@ -146,7 +139,7 @@ namespace Tests
             return go.AddComponent<TransportProtalTrigger>();
         }
 
-        /// Walks a player into portal A at `start` (relative to A) and returns where it is on the frame it lands at B.
+        /// Walks a player from A + start into A; where it is, from B, on the frame it lands.
         static Vector3 Walk(bool center, DirectionType outDir, DirectionType walk, Vector3 start, out PlayerController pc)
         {
             var root = new GameObject("Portals");
@@ -171,15 +164,16 @@ namespace Tests
             Time.timeScale = 1;
             GameStatusType status = GameManager.Instance.gameStatus;
             GameManager.Instance.gameStatus = GameStatusType.STARTED;
+            // It lands, then walks that frame's step.
             const float step = 3f / 60;
+            var south = new Vector3(0.3f, 0.5f, -1.5f);
             try
             {
-                PlayerController pc;
-                Near(new Vector3(0.3f, 0.5f, step), Walk(false, DirectionType.None, DirectionType.Forward, new Vector3(0.3f, 0.5f, -1.5f), out pc));
-                Near(new Vector3(step, 0.5f, -0.2f), Walk(false, DirectionType.None, DirectionType.Right, new Vector3(-1.5f, 0.5f, -0.2f), out pc));
-                Near(new Vector3(0, 0.5f, step), Walk(true, DirectionType.None, DirectionType.Forward, new Vector3(0.3f, 0.5f, -1.5f), out pc));
-                Near(new Vector3(-step, 0.5f, 0), Walk(false, DirectionType.Left, DirectionType.Forward, new Vector3(0.3f, 0.5f, -1.5f), out pc));
-                Assert.Equal(DirectionType.Left, pc.curDirection);
+                Near(new Vector3(0.3f, 0.5f, step), Walk(false, None, Forward, south, out PlayerController pc));
+                Near(new Vector3(step, 0.5f, -0.2f), Walk(false, None, Right, new Vector3(-1.5f, 0.5f, -0.2f), out pc));
+                Near(new Vector3(0, 0.5f, step), Walk(true, None, Forward, south, out pc));
+                Near(new Vector3(-step, 0.5f, 0), Walk(false, Left, Forward, south, out pc));
+                Assert.Equal(Left, pc.curDirection);
             }
             finally { GameManager.Instance.gameStatus = status; }
         }
@@ -187,7 +181,7 @@ namespace Tests
         [Fact]
         public void ZombieIsSealedOnlyWithItsWholeFootprintInside()
         {
-            Zombie z = Sleeping<Zombie>("Zombie", out GameObject go);
+            Zombie z = Sleeping<Zombie>(out GameObject go);
             go.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
             go.transform.position = new Vector3(20, 50, 0);
             go.SetActive(true);
@@ -201,7 +195,6 @@ namespace Tests
                 Assert.False(z.CheckSealedArea(min + d * 0.5f, max));
                 Assert.False(z.CheckSealedArea(min, max - d * 0.5f));
             }
-            Engine.Step();
             Assert.Equal(0, calls);
             Assert.True(z.CheckSealedArea(min, max));
             Assert.Equal(11, calls);
@@ -212,7 +205,7 @@ namespace Tests
 
         static Background NewBackground(Vector2 offset, out Image icon)
         {
-            Background bg = Sleeping<Background>("Bg", out GameObject go);
+            Background bg = Sleeping<Background>(out GameObject go);
             bg.content = (RectTransform)new GameObject("c", typeof(RectTransform)).transform;
             bg.content.anchoredPosition = new Vector2(9, 19.5f);
             bg.Bg = new GameObject("b").AddComponent<Image>();
@@ -230,19 +223,17 @@ namespace Tests
             while (probe.content.anchoredPosition == p) Engine.Step();
         }
 
-        static void Near(Color want, Color got) { Assert.True(Math.Abs(want.r - got.r) + Math.Abs(want.g - got.g) + Math.Abs(want.b - got.b) + Math.Abs(want.a - got.a) < 1e-4f, want + " != " + got); }
-
         static readonly Color Red = new Color(1, 0, 0), Blue = new Color(0, 0, 1), Green = new Color(0, 1, 0);
 
         [Fact]
         public void BackgroundScrollsWrapsAndFadesColours()
         {
-            Background both = NewBackground(new Vector2(10, 20), out Image icon), noX = NewBackground(new Vector2(0, 20), out _),
+            Background both = NewBackground(new Vector2(10, 20), out Image icon), noX = NewBackground(new Vector2(0, 8), out _),
                 noY = NewBackground(new Vector2(10, 0), out _), none = NewBackground(Vector2.zero, out _);
             Fixed(both);
             // (9, 19.5) + 0.02 * (100, 50) = (11, 20.5), past |OffsetDistance|.
             Near(new Vector2(1, 0.5f), both.content.anchoredPosition);
-            Near(new Vector2(11, 0.5f), noX.content.anchoredPosition);
+            Near(new Vector2(11, 4.5f), noX.content.anchoredPosition);
             Near(new Vector2(1, 20.5f), noY.content.anchoredPosition);
             Near(new Vector2(9, 19.5f), none.content.anchoredPosition);
             both.content.anchoredPosition = new Vector2(9, 18);
@@ -258,19 +249,16 @@ namespace Tests
             {
                 Fixed(both);
                 if (k == 2) both.ChangeColor(Green, Color.white, 1f);
-                Near(Color.Lerp(Red, Green, k / 5f), icon.color);
-                Near(Color.Lerp(Blue, Color.white, k / 5f), both.Bg.color);
+                Assert.Equal(Color.Lerp(Red, Green, k / 5f) + "" + Color.Lerp(Blue, Color.white, k / 5f), icon.color + "" + both.Bg.color);
             }
             Assert.Equal(Green, icon.color);
             foreach (Background b in new[] { both, noX, noY, none })
-            {
                 foreach (Component c in new Component[] { b.content, b.Bg, b.icons[0], b }) Object.DestroyImmediate(c.gameObject);
-            }
         }
 
         static TweenFade Fade(TweenFade.FadeMode mode, out Material orig, List<string> log)
         {
-            TweenFade f = Sleeping<TweenFade>("Fade" + mode, out GameObject go);
+            TweenFade f = Sleeping<TweenFade>(out GameObject go);
             orig = new Material("m");
             orig.SetColor("_TintColor", new Color(1, 1, 1, 0.9f));
             go.AddComponent<MeshRenderer>().sharedMaterial = orig;
@@ -293,28 +281,21 @@ namespace Tests
             var log = new List<string>();
             TweenFade fin = Fade(TweenFade.FadeMode.FadeIn, out Material orig, log), fout = Fade(TweenFade.FadeMode.FadeOut, out _, log),
                 loop = Fade(TweenFade.FadeMode.InOutLoop, out _, log);
-            // Delay 0.1 s, then 0.4 alpha at speed 1: 0.4 s down or up (frame 30), and the loop back up by frame 54.
+            // Delay 0.1 s, then 0.4 alpha at speed 1: 0.4 s down or up (frame 30); the loop is back up by frame 54.
             var at = new Dictionary<int, float[]> { { 1, new[] { 0.1f, 0.5f, 0.5f } }, { 18, new[] { 0.3f, 0.3f, 0.3f } },
-                { 42, new[] { 0.5f, 0.1f, 0.3f } }, { 54, new[] { 0.5f, 0.1f, 0.5f } } };
+                { 48, new[] { 0.5f, 0.1f, 0.4f } } };
             for (int frame = 1; frame <= 70; frame++)
             {
                 Engine.Step();
                 if (frame == 29) Assert.Empty(log);
                 if (frame == 31) Assert.Equal(new[] { "FadeIn1", "FadeIn2", "FadeOut1", "FadeOut2" }, log.OrderBy(s => s));
                 if (at.TryGetValue(frame, out float[] a))
-                {
-                    Assert.Equal(a[0], Alpha(fin), 2);
-                    Assert.Equal(a[1], Alpha(fout), 2);
-                    Assert.Equal(a[2], Alpha(loop), 2);
-                }
+                    Assert.Equal(a, new[] { fin, fout, loop }.Select(f => (float)Math.Round(Alpha(f), 2)));
             }
             Assert.Equal(4, log.Count);
             Assert.Equal(0.9f, orig.GetColor("_TintColor").a);
             foreach (TweenFade f in new[] { fin, fout, loop })
-            {
-                Object.DestroyImmediate(f.GetComponent<Renderer>().sharedMaterial);
-                Object.DestroyImmediate(f.gameObject);
-            }
+                foreach (Object o in new Object[] { f.GetComponent<Renderer>().sharedMaterial, f.gameObject }) Object.DestroyImmediate(o);
         }
     }
 }

@@ -27,10 +27,11 @@ namespace Tests
         /// Starts the host on that data, types the commands, and returns all it printed.
         public static string Play(string data, params string[] commands)
         {
-            return Play(data, null, commands);
+            return PlayVia(data, null, commands);
         }
 
-        public static string Play(string data, string proxy, params string[] commands)
+        /// The same, with the game's web requests going through the given proxy.
+        public static string PlayVia(string data, string proxy, params string[] commands)
         {
             var psi = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll"))
             {
