@@ -143,7 +143,7 @@ namespace Tests
         public void MovieGalleryAndStory()
         {
             string data = Shared.Seeded(pd => { for (int i = 0; i < 6; i++) pd.LevelClear(i, 3); });
-            string o = Player.Play(data, "click settingBtn", "click movieBtn", "swipe left", "swipe right", "click movie1", "tap", "tap", "back");
+            string o = Player.Play(data, "click settingBtn", "click movieBtn", "swipe left", "swipe right", "click movie1", "tap", "tap", "back", "click homeBtn");
             Assert.Contains("buttons: movie1 homeBtn", Player.After(o, "click movieBtn"));
             Assert.Contains("texts: (locked) | 18/25 buttons: movie2", Player.After(o, "swipe left"));
             string typing = Player.After(o, "click movie1");
@@ -156,6 +156,8 @@ namespace Tests
             string back = Player.After(o, "back");
             Assert.StartsWith("> back\nscreens: MovieUI", back);
             Assert.DoesNotContain("StoryUI", back);
+            // The story gives the sounds back when it ends.
+            Assert.Contains("[sound] BtnClick", Player.After(o, "click homeBtn"));
         }
 
         [Fact]
