@@ -127,5 +127,35 @@ namespace Tests
             Assert.Contains("GameOverUI [GameOverIdle2] texts: 0/2 ", last);
             Assert.Contains("[analytics] ShowVideoAdsBtn", last);
         }
+
+        [Fact]
+        public void PausePanelResumesRestartsAndLeavesForTheChapter()
+        {
+            string data = Shared.Seeded(pd => { for (int i = 0; i < 12; i++) pd.LevelClear(i, 3); });
+            string o = Player.Play(data, "click levelBtn", "swipe right", "click level5", "tap", "click pauseBtn", "wait 1", "click levelResume", "click pauseBtn",
+                "click levelRestart", "tap", "click pauseBtn", "click levelBtn");
+            string paused = Player.After(o, "wait 1");
+            Assert.Contains("game: PAUSE Level5 player at (0.0, 1.5)", paused);
+            Assert.Contains("texts: 00:00 |", paused);
+            Assert.Contains("game: STARTED Level5", Player.After(o, "click levelResume"));
+            Assert.Contains("game: TAP_FOR_START Level5 player at (0.0, 0.0)", Player.After(o, "click levelRestart"));
+            string left = Player.After(o, "click levelBtn", 2);
+            Assert.StartsWith("screens: SelectLevelUI", Top(left));
+            Assert.Contains("Chapter 1:", left);
+        }
+
+        [Fact]
+        public void TheClockSlowsTheWorldButNotThePlayerOnce()
+        {
+            // Coat 4 has bullet time: the clock's sequence runs in the slowed world, the player on real time.
+            string data = Shared.Seeded(pd => { for (int i = 0; i < 6; i++) pd.LevelClear(i, 3); pd.characterId = 4; });
+            string o = Player.Play(data, "click levelBtn", "click level7", "tap", "click clockBtn", "wait 1");
+            string slow = Player.After(o, "click clockBtn");
+            Assert.Contains("[sound] EnterBulletTime", slow);
+            Assert.DoesNotContain("ExitBulletTime", slow);
+            Assert.Contains("player at (0.0, 3.0)", slow);
+            Assert.Contains("buttons: pauseBtn\n", slow);
+            Assert.Contains("[sound] ExitBulletTime", Player.After(o, "wait 1"));
+        }
     }
 }
