@@ -157,5 +157,31 @@ namespace Tests
             Assert.Contains("buttons: pauseBtn\n", slow);
             Assert.Contains("[sound] ExitBulletTime", Player.After(o, "wait 1"));
         }
+
+        [Fact]
+        public void APaidCoatIsOwnedAndSelectable()
+        {
+            // Only a test makes the billing stand-in say "Success".
+            Host.Game g = Shared.Game;
+            PlayerData pd = Shared.NewPlayer();
+            PaymentManager.answer = "Success";
+            try
+            {
+                g.Run("click levelBtn");
+                g.Run("click characterBtn");
+                for (int i = 0; i < 5; i++) g.Run("swipe left");
+                string o = g.Run("click selectBtn");
+                Assert.Contains("[payment] request character_6", o);
+                Assert.Contains("Select | Gold Coat", o);
+                Assert.True(pd.HasAvatarBought(6) && pd.isPurchased);
+            }
+            finally
+            {
+                PaymentManager.answer = "Error";
+                g.Run("click homeBtn");
+                g.Run("click homeBtn");
+            }
+            Assert.StartsWith("screens: HomeUI", Top(g.Run("show")));
+        }
     }
 }
