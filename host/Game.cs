@@ -1,12 +1,10 @@
 // The host's handle on a running game: builds the scene, turns typed commands into the input a phone would deliver
 // (touches, swipes, the back key, app focus, dialog answers), runs frames until the screen is still, then prints it.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using MrRight3D;
@@ -178,7 +176,7 @@ namespace Host
             for (int n = 0, still = 0; n < MaxFrames && still < StillFrames && !Quit; n++)
             {
                 Engine.Step();
-                bool busy = Downloading();
+                bool busy = WWW.pending > 0;
                 if (busy) Thread.Sleep(5);
                 string sig = Signature();
                 still = sig == last && !busy && !sig.Contains("LoadingWindow") ? still + 1 : 0;
@@ -196,20 +194,6 @@ namespace Host
                 foreach (Selectable b in s.GetComponentsInChildren<Selectable>()) sb.Append(b.name).Append(',');
             }
             return sb.Append(_ui.touchMask.activeSelf).Append(GameManager.Instance.gameStatus).Append(HEPlatform.HasPendingDialog).ToString();
-        }
-
-        /// Whether a coroutine waits on a download (these finish in real time, beside the frames).
-        static readonly IList Coroutines = (IList)typeof(Engine).GetField("coroutines", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        static readonly FieldInfo Stack = typeof(Coroutine).GetField("stack", BindingFlags.Instance | BindingFlags.NonPublic);
-
-        static bool Downloading()
-        {
-            foreach (object c in Coroutines)
-            {
-                var stack = (Stack<IEnumerator>)Stack.GetValue(c);
-                if (stack.Count > 0 && stack.Peek() is WWW w && !w.isDone) return true;
-            }
-            return false;
         }
 
         string Print(string note)

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -69,10 +70,17 @@ namespace UnityEngine
         readonly Task<byte[]> m_Task;
         Texture2D m_Texture;
 
+        static int s_Pending;
+
         public WWW(string url)
         {
+            Interlocked.Increment(ref s_Pending);
             m_Task = Get(url);
+            m_Task.ContinueWith(t => Interlocked.Decrement(ref s_Pending));
         }
+
+        /// <summary>Stand-in: requests still under way (they finish in real time, beside the frames; the host waits for them).</summary>
+        public static int pending { get { return s_Pending; } }
 
         static async Task<byte[]> Get(string url)
         {
