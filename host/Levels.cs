@@ -14,7 +14,12 @@ namespace Host
 
         public static void Register(Transform prefabs)
         {
-            for (int n = 1; n <= Count; n++) Resources.Register("Levels/Level" + n, Build(n, prefabs));
+            for (int n = 1; n <= Count; n++)
+            {
+                Resources.Register("Levels/Level" + n, Build(n, prefabs));
+                // The ground's lightmap 0 (a blank placeholder), where LevelLoader looks for it.
+                Resources.Register("Levels/Level" + n + "/Lightmap-0_comp_light", new Texture2D(1, 1) { name = "Lightmap-0_comp_light" });
+            }
         }
 
         static GameObject Box(string name, Transform parent, float x, float z, float sx, float sz, string tag = null)

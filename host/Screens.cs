@@ -1,5 +1,6 @@
 // The screen and window prefabs: each script's serialized fields, the objects it looks up by name, and an animator
 // with the states and parameters it names. Pictures are placeholders; a few show as short texts ("★", "(locked)").
+using System;
 using System.Collections.Generic;
 using MrRight3D;
 using UnityEngine;
@@ -158,7 +159,13 @@ namespace Host
                     "GameOverIdle" + i + ">" + (i == 1 ? "GameOverHeartReduce" : "GameOverOut" + i) + " HeartReduce" });
             }
             spec.Add("GameOverHeartReduce>GameOverOut1@");
-            Anim(s, spec.ToArray());
+            Animator an = Anim(s, spec.ToArray());
+            // Each variant's clip shows only what it offers: 1 revive, 2 the video and payment, 4 payment, all restart and level select.
+            string[] shown = { "reviveBtn reviveTxt", "movieBtn shopBtn offAdBtn", "", "shopBtn offAdBtn" };
+            Add<ActiveCurves>(s, "objects", new[] { revive.gameObject, b[0].gameObject, b[1].gameObject, b[2].gameObject, b[3].gameObject, b[4].gameObject, b[5].gameObject });
+            foreach (AnimationClip clip in an.runtimeAnimatorController.animationClips)
+                if (clip.name.StartsWith("GameOverIn"))
+                    clip.AddEvent(new AnimationEvent { functionName = "ShowOnly", stringParameter = "restartBtn levelSelectBtn " + shown[clip.name[^1] - '1'] });
             return s;
         }
 
@@ -273,6 +280,17 @@ namespace Host
             Add<LoadingWindow>(w, "windowType", UIWindow.Loading, "closeWhenBackTapped", false, "percentImage", percent);
             InOut(w, "LoadingIn", "LoadingOut", "close");
             return w;
+        }
+    }
+
+    /// The active curves of a screen's clips: a clip event at the clip's start leaves only the named objects shown.
+    class ActiveCurves : MonoBehaviour
+    {
+        public GameObject[] objects;
+
+        void ShowOnly(string names)
+        {
+            foreach (GameObject o in objects) o.SetActive(Array.IndexOf(names.Split(' '), o.name) >= 0);
         }
     }
 }

@@ -84,23 +84,32 @@ namespace Tests
             Assert.Contains("NotificationBar [NotificationBarIn] texts: New coat on! images: image=CoatIcon2", ok);
             Assert.Contains("NextBtn", ok);
             Assert.Contains("Chapter 1 - Level 2", Player.After(o, "click NextBtn"));
-            Assert.Contains("TAP_FOR_START Level2", Player.After(o, "click NextBtn"));
+            Assert.Contains("TAP_FOR_START Level2 player at (0.0, 0.0) going Forward, lightmaps 1", Player.After(o, "click NextBtn"));
         }
 
         [Fact]
         public void GameOverRevivesAtTheCheckpoint()
         {
-            string o = Player.Play(Player.NewData(), Level1("wait 2", "tap", "click offAdBtn", "click okBtn", "back", "click reviveBtn"));
-            string over = Player.After(o, "tap", 3);
-            Assert.Contains("GameOverUI [GameOverIdle1]", over);
-            Assert.Contains("(dead)", over);
+            // Level 2 gives 2 lives: die after the checkpoint and revive until none is left; then the video or a restart.
+            string data = Shared.Seeded(pd => pd.LevelClear(0, 1));
+            string o = Player.Play(data, "click levelBtn", "click level2", "tap", "tap", "wait 2", "tap", "click reviveBtn", "tap", "tap", "click reviveBtn",
+                "tap", "tap", "click reviveBtn", "click offAdBtn", "click okBtn", "back", "click movieBtn", "tap", "tap", "click restartBtn");
+            Assert.Contains("GameOverUI [GameOverIdle1] texts: 2/2 | Revive at the checkpoint? buttons: restartBtn reviveBtn levelSelectBtn\n", Player.After(o, "tap", 3));
+            string revived = Player.After(o, "click reviveBtn");
+            Assert.Contains("0/0 | 1 | Chapter 1 - Level 2", revived);
+            Assert.Contains("TAP_FOR_START Level2 player at (20.0, 1.5)", revived);
+            Assert.Contains("[sound] Revive", revived);
+            string none = Player.After(o, "tap", 7);
+            Assert.Contains("GameOverUI [GameOverIdle2] texts: 0/2 buttons: restartBtn levelSelectBtn shopBtn movieBtn offAdBtn\n", none);
+            Assert.Contains("! no button reviveBtn", Player.After(o, "click reviveBtn", 3));
             string pay = Player.After(o, "click okBtn");
             Assert.Contains("[payment] request remove_ads", pay);
             Assert.Contains("screens: PaymentWindow", pay);
-            string revived = Player.After(o, "click reviveBtn");
-            Assert.Contains("0/0 | 2 | Chapter 1 - Level 1", revived);
-            Assert.Contains("TAP_FOR_START Level1 player at (20.0, 1.5)", revived);
-            Assert.Contains("[sound] Revive", revived);
+            string video = Player.After(o, "click movieBtn");
+            Assert.Contains("[ad] video", video);
+            Assert.Contains("TAP_FOR_START Level2 player at (20.0, 1.5)", video);
+            Assert.Contains("GameOverUI [GameOverIdle2]", Player.After(o, "tap", 9));
+            Assert.Contains("0/0 | 2 | Chapter 1 - Level 2 | 0 | 00:07\n  game: TAP_FOR_START Level2 player at (0.0, 0.0)", Player.After(o, "click restartBtn"));
         }
 
         [Fact]

@@ -115,8 +115,9 @@ namespace Tests
             // Level 2 gives 2 lives; die on the first lane, then after the checkpoint until no life is left.
             string data = Shared.Seeded(pd => pd.LevelClear(0, 1));
             string o = Player.Play(data, "click levelBtn", "click level2", "tap", "wait 3", "click restartBtn", "tap", "tap", "wait 2", "tap",
-                "click reviveBtn", "tap", "tap", "click reviveBtn", "tap", "tap");
-            Assert.Contains("GameOverUI [GameOverIdle3] texts: 2/2 ", Player.After(o, "wait 3"));
+                "click reviveBtn", "tap", "tap", "click reviveBtn", "tap", "tap", "click levelSelectBtn");
+            // Each variant shows only what it offers; with no checkpoint, a restart or level select.
+            Assert.Contains("GameOverUI [GameOverIdle3] texts: 2/2 buttons: restartBtn levelSelectBtn\n", Player.After(o, "wait 3"));
             Assert.Contains("GameOverUI [GameOverIdle1] texts: 2/2 ", Player.After(o, "tap", 4));
             Assert.Contains("[achievement] achievement_not_right 100", Player.After(o, "click reviveBtn"));
             Assert.Contains("GameOverUI [GameOverIdle1] texts: 1/2 ", Player.After(o, "tap", 6));
@@ -126,6 +127,25 @@ namespace Tests
             string last = Player.After(o, "tap", 8);
             Assert.Contains("GameOverUI [GameOverIdle2] texts: 0/2 ", last);
             Assert.Contains("[analytics] ShowVideoAdsBtn", last);
+            Assert.StartsWith("screens: SelectLevelUI", Top(Player.After(o, "click levelSelectBtn")));
+        }
+
+        [Fact]
+        public void AWindowClosedByAButtonWithoutCallbackKeepsNoListener()
+        {
+            Host.Game g = Shared.Game;
+            int calls = 0;
+            var w = (OkWindow)UIManager.Instance.PopWindow(UIWindow.Payment);
+            w.okBtnOnClick = () => calls++;
+            g.Run("wait 1");
+            // Cancel has no callback: the window closes at once, and its listeners go with it.
+            Assert.DoesNotContain("Window", Top(g.Run("click cancelBtn")));
+            w = (OkWindow)UIManager.Instance.PopWindow(UIWindow.Payment);
+            w.okBtnOnClick = () => calls++;
+            g.Run("wait 1");
+            g.Run("click okBtn");
+            Assert.Equal(1, calls);
+            Assert.DoesNotContain("Window", Top(g.Run("click cancelBtn")));
         }
 
         [Fact]

@@ -44,12 +44,12 @@ namespace MrRight3D
                 if (okBtnOnClick != null)
                 {
                     // With no callback given, a button simply closes the window without the out
-                    // animation.
+                    // animation, and clears the listeners as the out animation's end does.
                     okBtn.onClick.AddListener(okBtnOnClick.Invoke);
                 }
                 else
                 {
-                    okBtn.onClick.AddListener(base.Close);
+                    okBtn.onClick.AddListener(OnOutComplete);
                 }
             }
             if (cancelBtn != null)
@@ -60,7 +60,7 @@ namespace MrRight3D
                 }
                 else
                 {
-                    cancelBtn.onClick.AddListener(base.Close);
+                    cancelBtn.onClick.AddListener(OnOutComplete);
                 }
             }
 
