@@ -1,7 +1,7 @@
 // The level prefabs, registered in Resources as "Levels/LevelN". One layout for all (seen from above, the player
 // walks +z at 3 units/s): up the middle lane, a wall ahead; a tap turns it into a side lane, where a
-// direction trigger sends it back down to a space-jump portal; from there a checkpoint, an elevator portal and
-// the level's end. Walls close the lanes, so a wrong turn (or a late one) dies; a late turn also costs the time star.
+// direction trigger sends it back down to a space-jump portal; from there a checkpoint, roses, an elevator portal
+// and the level's end. Walls close the lanes, so a wrong turn (or a late one) dies; a late turn also costs the time star.
 using MrRight3D;
 using UnityEngine;
 using static Host.B;
@@ -55,7 +55,7 @@ namespace Host
         {
             GameObject root = Go("Level" + n, prefabs);
             Transform t = root.transform;
-            Add<LevelConfig>(root, "life", 2 + n % 2, "starTime", 7f, "starCollection", n % 5 == 0 ? 1 : 0, "popRate", n % 5 == 2);
+            LevelConfig config = Add<LevelConfig>(root, "life", 2 + n % 2, "starTime", 7f, "starCollection", n % 5 == 0 ? 1 : 0, "popRate", n % 5 == 2);
             Go("StartPoint", t);
             // Middle lane: a wall ahead, walls at the sides of the two side lanes.
             Box("wallAhead", t, 0, 4.75f, 7, 0.5f, "Obstacle");
@@ -71,6 +71,10 @@ namespace Host
             Portal(t, "Elevator", TransPortType.Elevator, new Vector3(20, 0, 6), new Vector3(40, 0, 0));
             foreach (float x in new[] { 18.5f, 21.5f, 38.5f, 41.5f }) Box("wall", t, x, 3, 0.5f, 8, "Obstacle");
             Check(t, CheckPoint.LEVEL_END, 40, 2);
+            // The roses the level asks for: before the checkpoint every tenth level, else after it. On level 4 a prop on the
+            // first lane reverses the turns.
+            for (int i = 0; i < config.starCollection; i++) Add<Prop>(Box("rose", t, 20, (n % 10 == 0 ? 0.9f : 2.5f) + i, 1, 0.3f), "uniqueId", "L" + n + "_rose" + i);
+            if (n == 4) Add<Prop>(Box("reverse", t, 0, 1, 1, 0.5f), "propType", PropType.Functional, "funcType", PropFuncType.ReverseRotateDir);
             // Scenery: a lightmapped ground, a fading glow, a moving cart and a zombie.
             GameObject ground = Go("ground", t, typeof(MeshRenderer), typeof(LightMapInfo));
             ground.GetComponent<MeshRenderer>().sharedMaterial = Mat("Ground");

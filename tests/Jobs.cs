@@ -88,6 +88,19 @@ namespace Tests
         }
 
         [Fact]
+        public void ARosePickedOnLevelFiveGivesTheItemStar()
+        {
+            string data = Shared.Seeded(pd => { for (int i = 0; i < 4; i++) pd.LevelClear(i, 3); });
+            string o = Player.Play(data, "click levelBtn", "click level5", "tap", "tap", "wait 2.2", "wait 8");
+            string picked = Player.After(o, "wait 2.2");
+            Assert.Contains("InGameUI [RosePlay] texts: 00:03 | 1/1 |", picked);
+            Assert.Contains("[sound] PickUpRose", picked);
+            string win = Player.After(o, "wait 8");
+            Assert.Contains("GameWinUI [Win3Star] texts: Reach the end | Items: <color=#382D59FF>1</color>/<color=#382D59FF>1</color>", win);
+            Assert.Contains("[sound] Star3", win);
+        }
+
+        [Fact]
         public void GameOverRevivesAtTheCheckpoint()
         {
             // Level 2 gives 2 lives: die after the checkpoint and revive until none is left; then the video or a restart.

@@ -1,5 +1,6 @@
 // The first commit's screen rules (back key, chapter unlocking, win stars, game-over types), played through the host.
 using System;
+using System.Linq;
 using MrRight3D;
 using Xunit;
 
@@ -88,13 +89,13 @@ namespace Tests
         [Fact]
         public void WinStarsFollowTheMetConditionsAndTheCoatProgress()
         {
-            // 12 stars held; the next coat needs 15. Level 5's items can't be collected, its time is met.
+            // 12 stars held; the next coat needs 15. On level 5 a late turn misses the time, its rose is picked.
             string data = Shared.Seeded(pd => { for (int i = 0; i < 4; i++) pd.LevelClear(i, 3); });
-            string o = Player.Play(data, "click levelBtn", "click level5", "tap", "tap", "wait 8", "click NextBtn", "tap", "tap", "wait 8",
+            string o = Player.Play(data, "click levelBtn", "click level5", "tap", "wait 0.8", "tap", "wait 8", "click NextBtn", "tap", "tap", "wait 8",
                 "click cancelBtn", "click RestartBtn", "tap", "tap", "wait 8");
             string two = Player.After(o, "wait 8"), three = Player.After(o, "wait 8", 2);
             Assert.StartsWith("screens: GameWinUI, font", Top(two)); // no coat crossed: no unlock window
-            Assert.Contains("GameWinUI [Win2Star] texts: Reach the end | Items: <color=#EB4540FF>0</color>/<color=#382D59FF>1</color> | Time: <color=#382D59FF>", two);
+            Assert.Contains("GameWinUI [Win2Star] texts: Reach the end | Items: <color=#382D59FF>1</color>/<color=#382D59FF>1</color> | Time: <color=#EB4540FF>", two);
             Assert.Contains("| 14/15 buttons:", two);
             Assert.Contains("[sound] Star1\n[sound] Star2", two);
             Assert.DoesNotContain("Star3", two);
@@ -128,6 +129,30 @@ namespace Tests
             Assert.Contains("GameOverUI [GameOverIdle2] texts: 0/2 ", last);
             Assert.Contains("[analytics] ShowVideoAdsBtn", last);
             Assert.StartsWith("screens: SelectLevelUI", Top(Player.After(o, "click levelSelectBtn")));
+        }
+
+        [Fact]
+        public void ARevivePutsBackOnlyTheRosesPickedSinceTheCheckpointAndAReversePropTurnsLeft()
+        {
+            // Level 5's rose is after its checkpoint, level 10's before it; level 4's first lane reverses the turns.
+            Host.Game g = Shared.Game;
+            PlayerData pd = Shared.NewPlayer();
+            for (int i = 0; i < 9; i++) pd.LevelClear(i, 3);
+            Func<string, bool> inLevel = id => UnityEngine.Object.FindObjectsOfType<Prop>().Any(p => p.uniqueId == id);
+            foreach (string cmd in new[] { "click levelBtn", "click level5", "tap", "tap", "wait 2.2", "tap" }) g.Run(cmd);
+            Assert.False(inLevel("L5_rose0"));
+            Assert.Contains("texts: 00:02 | 0/1 |", g.Run("click reviveBtn"));
+            Assert.True(inLevel("L5_rose0"));
+            string again = g.Run("tap");
+            Assert.Contains("| 1/1 |", again);
+            Assert.Contains("[sound] PickUpRose", again);
+            foreach (string cmd in new[] { "click pauseBtn", "click levelBtn", "click level10", "tap", "tap", "wait 2.2", "tap" }) g.Run(cmd);
+            Assert.Contains("texts: 00:02 | 1/1 |", g.Run("click reviveBtn"));
+            Assert.False(inLevel("L10_rose0"));
+            foreach (string cmd in new[] { "tap", "click pauseBtn", "click levelBtn", "click level4", "tap" }) g.Run(cmd);
+            Assert.Contains("going Left", g.Run("tap"));
+            foreach (string cmd in new[] { "click pauseBtn", "click levelBtn", "click homeBtn" }) g.Run(cmd);
+            Assert.StartsWith("screens: HomeUI", Top(g.Run("show")));
         }
 
         [Fact]

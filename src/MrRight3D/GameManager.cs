@@ -215,7 +215,8 @@ namespace MrRight3D
 		}
 
 		/// <summary>
-		/// The level_end checkpoint wins the level; any other one is saved with the time it was reached.
+		/// The level_end checkpoint wins the level, with the items picked since the last checkpoint;
+		/// any other one is saved with the time it was reached.
 		/// </summary>
 		public void OnCheckPoint (CheckPoint cp)
 		{
@@ -223,6 +224,7 @@ namespace MrRight3D
 			{
 				gameStatus = GameStatusType.WAITING_FOR_START;
 				levelData.PauseTimer ();
+				levelData.SetCheckPoint (cp.uniqueId);
 				playerData.LevelClear (curLvIndex, levelData.CalculateScore ());
 				UIManager.Instance.Close<InGameUI> ();
 				int movieId = playerData.MovieIdAfterGame (curLvIndex);
@@ -258,7 +260,7 @@ namespace MrRight3D
 
 		/// <summary>
 		/// Revives the player at the saved checkpoint, with the clock as it was there and the items
-		/// picked up since dropped.
+		/// picked up since dropped and back in the level.
 		/// </summary>
 		public void ResetCurrentLevelToCheckPoint ()
 		{
@@ -266,6 +268,13 @@ namespace MrRight3D
 			curPlayerCtrl.Revive (cp.restartPosition, _checkPointDirection);
 			levelData.clearTime = levelData.checkPointTime;
 			levelData.ClearUnSavedItem ();
+			foreach (Prop prop in _level.GetComponentsInChildren<Prop> (true))
+			{
+				if (prop.propType == PropType.StorageAble && !levelData.itemIds.ContainsKey (prop.uniqueId))
+				{
+					prop.gameObject.SetActive (true);
+				}
+			}
 			gameStatus = GameStatusType.TAP_FOR_START;
 			SoundManager.Instance.PlaySound (SoundType.Revive);
 			SoundManager.Instance.PlayMusic (MusicType.Level);
