@@ -290,7 +290,8 @@ namespace Host
 
         void ShowOnly(string names)
         {
-            foreach (GameObject o in objects) o.SetActive(Array.IndexOf(names.Split(' '), o.name) >= 0);
+            string[] shown = names.Split(' ');
+            foreach (GameObject o in objects) o.SetActive(Array.IndexOf(shown, o.name) >= 0);
         }
     }
 }
