@@ -21,13 +21,15 @@ public class TweenFade : MonoBehaviour
     public float alphaMaxValue = 0.5f;
     public float alphaMinValue = 0f;
     private TweenFadeCallBack _callback;
+    private Material _copyMaterial;
 
     void Start () 
     {
         var render = GetComponent<Renderer>();
-        var material = render.material;
-        // Works on a copy so the fade affects only this renderer.
+        var material = render.sharedMaterial;
+        // Works on a copy so the fade affects only this renderer; the copy goes with this object.
         var copyMaterial = new Material(material);
+        _copyMaterial = copyMaterial;
         GetComponent<Renderer>().material = copyMaterial;
         var color = copyMaterial.GetColor(shaderColorProperty);
         switch (fadeMode)
@@ -65,6 +67,12 @@ public class TweenFade : MonoBehaviour
 	void Update () {
 	
 	}
+
+    void OnDestroy()
+    {
+        // The looping tween stops once its material is gone.
+        Destroy(_copyMaterial);
+    }
 
     private void CompleteCallBack()
     {

@@ -294,8 +294,40 @@ namespace Tests
             }
             Assert.Equal(4, log.Count);
             Assert.Equal(0.9f, orig.GetColor("_TintColor").a);
-            foreach (TweenFade f in new[] { fin, fout, loop })
-                foreach (Object o in new Object[] { f.GetComponent<Renderer>().sharedMaterial, f.gameObject }) Object.DestroyImmediate(o);
+            // Each copy goes with its object; the original stays.
+            Material[] copies = new[] { fin, fout, loop }.Select(f => f.GetComponent<Renderer>().sharedMaterial).ToArray();
+            foreach (TweenFade f in new[] { fin, fout, loop }) Object.DestroyImmediate(f.gameObject);
+            Engine.Step();
+            Assert.All(copies, c => Assert.True(c == null));
+            Assert.True(orig != null);
+        }
+
+        [Fact]
+        public void AWindowWithoutAnInAnimationBindsItsButtonsOnOpen()
+        {
+            OkWindow w = Sleeping<OkWindow>(out GameObject go);
+            w.okBtn = go.AddComponent<Button>();
+            int calls = 0;
+            w.okBtnOnClick = () => calls++;
+            go.SetActive(true);
+            w.Open();
+            w.okBtn.onClick.Invoke();
+            Assert.Equal(1, calls);
+            Object.DestroyImmediate(go);
+        }
+
+        class Probe : FensaTra.Singleton<Probe> { }
+
+        [Fact]
+        public void ASingletonDestroyedWhileTheGameRunsIsFoundAgain()
+        {
+            Probe placed = Sleeping<Probe>(out GameObject go);
+            go.SetActive(true);
+            Assert.Same(placed, Probe.Instance);
+            Object.DestroyImmediate(go);
+            Probe again = Probe.Instance;
+            Assert.True(again != null && again != placed);
+            Object.DestroyImmediate(again.gameObject);
         }
     }
 }

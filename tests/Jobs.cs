@@ -6,6 +6,8 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Tests
@@ -237,6 +239,25 @@ namespace Tests
                 server.Kill();
                 server.WaitForExit();
             }
+            // A server whose image fails: no button, and nothing kept as the image.
+            var failing = new HttpListener();
+            failing.Prefixes.Add("http://*:" + port + "/");
+            failing.Start();
+            Task.Run(() =>
+            {
+                for (HttpListenerContext c; (c = failing.GetContext()) != null; c.Response.Close())
+                {
+                    bool config = c.Request.RawUrl.Contains("promotion.php");
+                    byte[] body = Encoding.UTF8.GetBytes(config ? "{\"LinkUrl\":\"http://promotion.example/link\",\"ImageUrl\":\"http://promotion.example/gone.png\"}" : "gone");
+                    c.Response.StatusCode = config ? 200 : 404;
+                    c.Response.OutputStream.Write(body, 0, body.Length);
+                }
+            });
+            string data = Player.NewData();
+            string none = FirstPrint(Player.PlayVia(data, "http://127.0.0.1:" + port));
+            failing.Stop();
+            Assert.Contains("buttons: levelBtn settingBtn heBtn rankBtn\n", none);
+            Assert.Empty(Directory.GetFiles(data, "*.png"));
         }
 
         [Fact]

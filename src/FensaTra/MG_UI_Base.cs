@@ -13,7 +13,7 @@ namespace FensaTra{
 	    {
 	        get
 	        {
-	            // After any instance is destroyed this returns null, so callers during shutdown
+	            // Once the application is quitting this returns null, so callers during shutdown
 	            // must handle null instead of spawning a new object.
 	            if (applicationIsQuitting) {
 	                return null;
@@ -48,10 +48,9 @@ namespace FensaTra{
 		}
 
 	    /// <summary>
-	    /// Any destroy, not only quitting, sets the flag, and it is static, so Instance stays null
-	    /// afterward.
+	    /// Only quitting sets the flag; an instance destroyed before that is found or created again.
 	    /// </summary>
-	    public void OnDestroy () {
+	    public void OnApplicationQuit () {
 	        applicationIsQuitting = true;
 	    }
 	}

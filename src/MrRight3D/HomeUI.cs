@@ -51,7 +51,7 @@ namespace MrRight3D
             // a texture and a link.
             FensaTra.Singleton<PromotionManager>.Instance.GetAppConfig(delegate (string result, string bundleId, string linkUrl, Texture2D texture)
             {
-                if (result == "success")
+                if (result == "success" && this.promotionBtn)
                 {
                     this._promotionTexture = texture;
                     this._promotionLink = linkUrl;

@@ -50,6 +50,7 @@ namespace MrRight3D
             for (int i = 0; i < num5; i++)
             {
                 MovieButton component = this.pageScroll.GetPage(i).GetComponent<MovieButton>();
+                component.RemoveAllClickListeners();
                 Animator animator = component.GetComponent<Animator>();
                 animator.enabled = false;
                 if ((num >= this._passedLvQty[i]) && (num2 >= Singleton<GameManager>.Instance.StarNeedByChapterId(component.chapterId)))

@@ -83,8 +83,8 @@ namespace MrRight3D
 
         #region public function
         /// <summary>
-        /// Touch stays off until OnInComplete when there is an in-animation; without one it is
-        /// turned on immediately.
+        /// Touch stays off until OnInComplete when there is an in-animation; without one
+        /// OnInComplete runs at once.
         /// </summary>
         public override void Open()
         {
@@ -95,7 +95,7 @@ namespace MrRight3D
             }
             else
             {
-                Singleton<UIManager>.Instance.EnableUITouch();
+                OnInComplete();
             }
         }
 

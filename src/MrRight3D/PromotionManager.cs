@@ -44,7 +44,7 @@ namespace MrRight3D
 			
 			WWW w = new WWW ("http://promotion.example/promotion.php?bundleId=com.example.mrright3d_"+lan+"&platform="+platform);
 			yield return w;
-			if (!w.isDone) {
+			if (!string.IsNullOrEmpty (w.error)) {
 				Debug.Log ("LoadRemoteConfig--->download failed");
 				m_Delegate("failed",null,null,null);
 			}
@@ -53,6 +53,10 @@ namespace MrRight3D
 				if(w.text.Trim().Length>0)
 				{
 					Hashtable ht = MiniJSON.jsonDecode (w.text) as Hashtable;
+					if (ht == null || !(ht["ImageUrl"] is string)) {
+						m_Delegate("failed",null,null,null);
+						yield break;
+					}
 					string linkUrl = ht["LinkUrl"] as string;
 					string imageUrl = ht["ImageUrl"] as string;
 					string bundleId = ht["bundleId"] as string;
@@ -98,7 +102,7 @@ namespace MrRight3D
 			Debug.Log ("LoadRemoteImage--->begin download");
 			WWW w = new WWW (imageUrl);
 			yield return w;
-			if (!w.isDone) {
+			if (!string.IsNullOrEmpty (w.error)) {
 				Debug.Log ("LoadRemoteImage--->download failed");
 				
 				m_Delegate("failed",null,null,null);
