@@ -37,7 +37,7 @@ namespace MrRight3D
 			_checkPoints.Clear ();
 		}
 		
-		private static bool AddCheakPoint (CheckPoint cp){
+		private static bool AddCheckPoint (CheckPoint cp){
 			if (cp.uniqueId == null || string.Empty.Equals(cp.uniqueId))
 			{
 				return false;
@@ -100,7 +100,7 @@ namespace MrRight3D
 			{
 				timeText.text = string.Empty;
 			}
-			AddCheakPoint (this);
+			AddCheckPoint (this);
 		}
 		
 		void Start () {

@@ -31,7 +31,7 @@ namespace MrRight3D
         public static readonly Color DefaultTemplet_BgColor = new Color(0.96f, 0.93f, 0.85f, 1f);
         public static readonly Color DefaultTemplet_IconColor = new Color(0.88f, 0.82f, 0.70f, 1f);
         public static readonly Color ClothTemplet_BgColor = new Color(0.82f, 0.90f, 0.96f, 1f);
-        public static readonly Color ClothTemplet_IcontColor = new Color(0.68f, 0.80f, 0.90f, 1f);
+        public static readonly Color ClothTemplet_IconColor = new Color(0.68f, 0.80f, 0.90f, 1f);
         public static readonly Color DefaultTemplet_BgColor_XMas = new Color(0.80f, 0.20f, 0.20f, 1f);
         public static readonly Color DefaultTemplet_IconColor_XMas = new Color(0.92f, 0.45f, 0.40f, 1f);
         public static readonly Color ClothTemplet_BgColor_XMas = new Color(0.15f, 0.45f, 0.25f, 1f);

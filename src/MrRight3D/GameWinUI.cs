@@ -26,7 +26,7 @@ namespace MrRight3D
         public UnityEngine.UI.Button SystemShareBtn;
         [Header("Progress")]
         public UnityEngine.UI.Image StarProgress;
-        private Animator _animatior;
+        private Animator _animator;
         private Localizatron _localization;
         private int _newCharacterId;
         private CloseCompleteCallback _closeCallback;
@@ -47,20 +47,20 @@ namespace MrRight3D
             // The sound is keyed to curBigStarNum before it is incremented, so the sound index
             // always matches the "Star" animator parameter set on the next line.
             this.PlayStarSound(this._result.curBigStarNum);
-            this._animatior.SetBool(ANIM_KEY_STAR_PREFIX + this._result.curBigStarNum, true);
+            this._animator.SetBool(ANIM_KEY_STAR_PREFIX + this._result.curBigStarNum, true);
             this._result.curBigStarNum++;
         }
 
         private void Awake()
         {
             this._localization = HESingleton<Localizatron>.Instance;
-            this._animatior = base.GetComponent<Animator>();
+            this._animator = base.GetComponent<Animator>();
             // The animator callbacks drive the whole results sequence. The "WinIn" animation is
             // followed by small star 1; each small star ends in OnSmallStarComplete(i); each big
             // star ends in OnBigStarComplete, which moves on to the next small star. "WinOut" ends
             // in OnOutComplete, which closes the screen. UpdateUI waits for OnInitComplete if the
             // animator is not ready yet.
-            this._animatior.AddCompleteEvent("WinOut", "OnOutComplete", 0).AddCompleteEvent("WinIn", "OnInComplete", 0).AddCompleteEvent("WinSmallStar1", "OnSmallStarComplete", 1, 0).AddCompleteEvent("WinSmallStar2", "OnSmallStarComplete", 2, 0).AddCompleteEvent("WinSmallStar3", "OnSmallStarComplete", 3, 0).AddCompleteEvent(new string[] { "Win1Star", "Win2Star", "Win3Star" }, "OnBigStarComplete").OnInitializeComplete(new AnimatorInitCallback(this.OnInitComplete));
+            this._animator.AddCompleteEvent("WinOut", "OnOutComplete", 0).AddCompleteEvent("WinIn", "OnInComplete", 0).AddCompleteEvent("WinSmallStar1", "OnSmallStarComplete", 1, 0).AddCompleteEvent("WinSmallStar2", "OnSmallStarComplete", 2, 0).AddCompleteEvent("WinSmallStar3", "OnSmallStarComplete", 3, 0).AddCompleteEvent(new string[] { "Win1Star", "Win2Star", "Win3Star" }, "OnBigStarComplete").OnInitializeComplete(new AnimatorInitCallback(this.OnInitComplete));
             this.LevelBtn.onClick.AddListener(new UnityAction(this.OnLevelBtnClick));
             this.RestartBtn.onClick.AddListener(new UnityAction(this.OnRestartBtnClick));
             this.NextBtn.onClick.AddListener(new UnityAction(this.OnNextBtnClick));
@@ -76,12 +76,12 @@ namespace MrRight3D
         /// </summary>
         private void CloseWithAnimation(CloseCompleteCallback callback = null)
         {
-            this._animatior.SetBool(ANIM_KEY_OUT, true);
+            this._animator.SetBool(ANIM_KEY_OUT, true);
             this._closeCallback += callback;
         }
 
         private bool GetShareOpen() => 
-            this._animatior.GetBool(ANIM_KEY_SHARE_OPEN);
+            this._animator.GetBool(ANIM_KEY_SHARE_OPEN);
 
         /// <summary>
         /// This looks for the next small star, after the current one, whose condition was met.
@@ -109,7 +109,7 @@ namespace MrRight3D
         {
             // Share and small star 1 start together. Condition 1 is always true, so the first
             // small star and big star always play.
-            this._animatior.SetBool(ANIM_KEY_SHARE, true);
+            this._animator.SetBool(ANIM_KEY_SHARE, true);
             this.SetSmallStar(1);
         }
 
@@ -125,8 +125,8 @@ namespace MrRight3D
         private void OnLevelBtnClick()
         {
             FensaTra.Singleton<UIManager>.Instance.DisableUITouch();
-            SelectLevelUI ui = FensaTra.Singleton<UIManager>.Instance.FindUI<SelectLevelUI>();
-            ui.UseLevelChapter(FensaTra.Singleton<GameManager>.Instance.curLvIndex);
+            SelectLevelUI levelPanel = FensaTra.Singleton<UIManager>.Instance.FindUI<SelectLevelUI>();
+            levelPanel.UseLevelChapter(FensaTra.Singleton<GameManager>.Instance.curLvIndex);
             this.CloseWithAnimation(new CloseCompleteCallback(FensaTra.Singleton<UIManager>.Instance.Open<SelectLevelUI>));
         }
 
@@ -140,7 +140,7 @@ namespace MrRight3D
                 int nextChapter = FensaTra.Singleton<GameManager>.Instance.levelData.chapter + 1;
                 // Rounding up counts a partly filled final chapter. For example, 25 levels at 10
                 // per chapter gives 3 chapters.
-                int chapterCount = Mathf.CeilToInt(((float) FensaTra.Singleton<GameManager>.Instance.levelList.Count) / ((float) Const.LevelPerChapter));
+                int chapterCount = Mathf.CeilToInt(((float) FensaTra.Singleton<GameManager>.Instance.levelList.Count) / Const.LevelPerChapter);
                 // Past the final chapter, or without enough total stars to unlock the next one,
                 // the player goes to level select instead of loading the next level.
                 if ((nextChapter > chapterCount) || (FensaTra.Singleton<GameManager>.Instance.StarNeedByChapterId(nextChapter) > FensaTra.Singleton<GameManager>.Instance.playerData.AllStar()))
@@ -302,7 +302,7 @@ namespace MrRight3D
             FensaTra.Singleton<UIManager>.Instance.DisableUITouch();
             // On the first open the animator may not be initialized yet. In that case UpdateUI
             // runs later from OnInitComplete, so it does not run twice.
-            if (this._animatior.isInitialized)
+            if (this._animator.isInitialized)
             {
                 this.UpdateUI();
             }
@@ -341,12 +341,12 @@ namespace MrRight3D
 
         private void SetShareOpen(bool open)
         {
-            this._animatior.SetBool(ANIM_KEY_SHARE_OPEN, open);
+            this._animator.SetBool(ANIM_KEY_SHARE_OPEN, open);
         }
 
         private void SetSmallStar(int starIndex)
         {
-            this._animatior.SetBool(ANIM_KEY_SMALL_STAR_PREFIX + starIndex, true);
+            this._animator.SetBool(ANIM_KEY_SMALL_STAR_PREFIX + starIndex, true);
         }
 
         /// <summary>
@@ -370,7 +370,7 @@ namespace MrRight3D
             this.StarNumText.text = this._result.coatCurStar + "/" + this._result.coatNextStar;
             // Fill ratio example: with 3 of 5 stars toward the next outfit, fill is 0.6. If
             // coatNextStar were 0 this would divide by zero.
-            float fill = ((float) this._result.coatCurStar) / ((float) this._result.coatNextStar);
+            float fill = ((float) this._result.coatCurStar) / this._result.coatNextStar;
             if (animation)
             {
                 this.StarProgress.DOFillAmount(fill, 0.5f);

@@ -40,7 +40,7 @@ namespace MrRight3D
 			Debug.Log ("Warning: Weichat share only support on IOS platform for now!");
 		}
 
-		private IEnumerator WXShareImageControutine ()
+		private IEnumerator WXShareImageCoroutine ()
 		{
 			
 			// Waits for three frame ends so the render texture holds a finished frame before it is

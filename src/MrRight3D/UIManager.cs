@@ -115,8 +115,8 @@ namespace MrRight3D
 			{
 				// Uses the event system's current selection, so the click sound plays only when a
 				// Button holds the selection.
-				GameObject obj = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
-				if(obj != null && obj.GetComponent<UnityEngine.UI.Button>())
+				GameObject selectedObject = UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject;
+				if(selectedObject != null && selectedObject.GetComponent<UnityEngine.UI.Button>())
 				{
 					SoundManager.Instance.PlaySound(SoundType.BtnClick);
 				}
@@ -227,9 +227,9 @@ namespace MrRight3D
 			// is shown.
 			if (Singleton<GameManager>.Instance.IsGameStatus (GameStatusType.WAITING_FOR_START)) {
 				
-				foreach (WindowBase window2 in _windowList) {
-					if (window2.gameObject.activeSelf) {
-						window2.Close ();
+				foreach (WindowBase windowItem in _windowList) {
+					if (windowItem.gameObject.activeSelf) {
+						windowItem.Close ();
 					}
 				}
 				
@@ -426,7 +426,7 @@ namespace MrRight3D
 			InitializeFront(selected);
 			InitializeWindows(selected);
 			InitializePanels (selected);
-			InitLizeBackground(selected);
+			InitializeBackground(selected);
 		}
 		
 		void InitializeFront (ThemeData td)
@@ -456,7 +456,7 @@ namespace MrRight3D
 			InitializeBaseUI(panelContainer,td.panelPrefabs,_uiCtrlList);
 		}
 		
-		void InitLizeBackground(ThemeData td)
+		void InitializeBackground(ThemeData td)
 		{
 			if(_defaultBackground != null)
 			{
@@ -471,10 +471,10 @@ namespace MrRight3D
 				return;
 			}
 			
-			GameObject obj = (GameObject)GameObject.Instantiate(td.backPrefab);
-			obj.transform.SetParent(backCanvas.transform,false);
-			obj.name = td.backPrefab.name;
-			_defaultBackground = obj.GetComponent<Background>();
+			GameObject backgroundObject = (GameObject)GameObject.Instantiate(td.backPrefab);
+			backgroundObject.transform.SetParent(backCanvas.transform,false);
+			backgroundObject.name = td.backPrefab.name;
+			_defaultBackground = backgroundObject.GetComponent<Background>();
 			Color[] color = BackColorByType(BackType.Default);
 			Camera.main.backgroundColor = color[0];
 			// A period of 0 applies the default colors immediately.
@@ -554,7 +554,7 @@ namespace MrRight3D
 					break;
 				case BackType.Cloth:
 					ret[0] = Const.ClothTemplet_BgColor;
-					ret[1] = Const.ClothTemplet_IcontColor;
+					ret[1] = Const.ClothTemplet_IconColor;
 					break;
 				}
 				return ret;

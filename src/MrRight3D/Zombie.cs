@@ -65,11 +65,11 @@ namespace MrRight3D
                 return false;
             }
             // A fully enclosed zombie removes itself and returns true.
-            DestorySelf();
+            DestroySelf();
             return true;
         }
 
-        private void DestorySelf()
+        private void DestroySelf()
         {
             if (_callback != null)
             {
