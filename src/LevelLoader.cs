@@ -61,7 +61,7 @@ public class LevelLoader : FensaTra.Singleton<LevelLoader>
             GameObject levelInst = null;
             // If the prefab failed to load, the callback still fires, with null, and lightmaps and
             // cleanup are left untouched.
-            if ((bool)levelItem)
+            if (levelItem)
             {
                 // Cleanup runs only once the new prefab is in hand, right before instancing, so
                 // the old level stays up while loading.
@@ -80,7 +80,7 @@ public class LevelLoader : FensaTra.Singleton<LevelLoader>
                 for (int i = 0; i < _lightingMapRequestList.Count; i++)
                 {
                     Texture2D tex = _lightingMapRequestList[i].asset as Texture2D;
-                    if ((bool)tex)
+                    if (tex)
                     {
                         LightmapData data = new LightmapData();
                        data.lightmapFar = tex;

@@ -262,8 +262,8 @@ namespace MrRight3D
             // Pages are rebuilt before ReInitialized, so the start index and ContentSize refer to
             // the current pages.
             pageScroll.RemoveAllPages();
-            int charactercount = CharacterManager.Instance.CharacterCount();
-            for (int i = 0; i < charactercount; i++)
+            int characterCount = CharacterManager.Instance.CharacterCount();
+            for (int i = 0; i < characterCount; i++)
             {
                 GameObject page = Instantiate(pagePrefab);
                 pageScroll.AddPage(page.GetComponent<RectTransform>());

@@ -115,33 +115,33 @@ namespace MrRight3D
             _beforeCallback = OnRestartLevel;
 
             GameManager.Instance.playerData.Revive();
-            long curTime = GameManager.Instance.playerData.ReviveTime;
+            long reviveCount = GameManager.Instance.playerData.ReviveTime;
 
             // Exact revive counts of 1, 20 and 50 complete achievements. Below 20 and 50, progress
             // is reported instead: 10 revives gives NeverQuit 50% and TrueMrRight 20%.
-            if (curTime == 1)
+            if (reviveCount == 1)
             {
                 HEGameKit.ReportAchievement(Const.NotRight, 100);
             }
             else
-                if (curTime == 20)
+                if (reviveCount == 20)
             {
                 HEGameKit.ReportAchievement(Const.NeverQuit, 100);
             }
             else
-                if (curTime == 50)
+                if (reviveCount == 50)
             {
                 HEGameKit.ReportAchievement(Const.TrueMrRight, 100);
             }
-            if (curTime < 20)
+            if (reviveCount < 20)
             {
-                float percent = 100f * curTime / 20;
+                float percent = 100f * reviveCount / 20;
                 
                 HEGameKit.ReportAchievement(Const.NeverQuit, percent, percent >= 100);
             }
-            if (curTime < 50)
+            if (reviveCount < 50)
             {
-                float percent = 100f * curTime / 50;
+                float percent = 100f * reviveCount / 50;
 
                 HEGameKit.ReportAchievement(Const.TrueMrRight, percent, percent >= 100);
 

@@ -117,7 +117,7 @@ namespace MrRight3D
                 window.Close();
             };
             // The promotion texture becomes the OK button's sprite, pivoted at its centre.
-            window.okBtn.GetComponent<Image>().sprite = Sprite.Create(this._promotionTexture, new Rect(0f, 0f, (float) this._promotionTexture.width, (float) this._promotionTexture.height), new Vector2(0.5f, 0.5f));
+            window.okBtn.GetComponent<Image>().sprite = Sprite.Create(this._promotionTexture, new Rect(0f, 0f, this._promotionTexture.width, this._promotionTexture.height), new Vector2(0.5f, 0.5f));
             FensaTra.Singleton<UIManager>.Instance.DisableUITouch();
             // The promotion button is hidden after one use, so it appears only once per home
             // screen load.

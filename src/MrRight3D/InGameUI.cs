@@ -162,11 +162,11 @@ namespace MrRight3D
             this.topBar.blocksRaycasts = true;
             int curLvIndex = Singleton<GameManager>.Instance.curLvIndex;
             // The level index is zero-based and split into a 1-based chapter and a 1-based level
-            // within the chapter. For example, with 12 levels per chapter, index 25 gives chapter
-            // 3, level 2.
-            int chapterId = Mathf.FloorToInt(((float) curLvIndex) / ((float) Const.LevelPerChapter)) + 1;
-            int num3 = (curLvIndex % Const.LevelPerChapter) + 1;
-            this.nameTxt.text = this._localization.Translate("game_wait_ui_level", new string[] { "num1", "num2" }, new string[] { chapterId.ToString(), num3.ToString() });
+            // within the chapter. For example, with 10 levels per chapter, index 25 gives chapter
+            // 3, level 6.
+            int chapterId = Mathf.FloorToInt(((float) curLvIndex) / Const.LevelPerChapter) + 1;
+            int levelInChapter = (curLvIndex % Const.LevelPerChapter) + 1;
+            this.nameTxt.text = this._localization.Translate("game_wait_ui_level", new string[] { "num1", "num2" }, new string[] { chapterId.ToString(), levelInChapter.ToString() });
             LevelData levelData = Singleton<GameManager>.Instance.levelData;
             // Unsaved pickups are counted as well, so the display matches what Update compares
             // against.
@@ -313,8 +313,8 @@ namespace MrRight3D
                 {
                     // For example, with a chance of 0.3 the ad shows when the random roll is below
                     // 0.3 and an interstitial is ready. Players who have purchased never see it.
-                    bool flag = this._staticAdPercent > UnityEngine.Random.Range(0f, 1f);
-                    if (flag && AdManager.Instance.IsInterstitialReady())
+                    bool rollPassed = this._staticAdPercent > UnityEngine.Random.Range(0f, 1f);
+                    if (rollPassed && AdManager.Instance.IsInterstitialReady())
                     {
                         AdManager.Instance.ShowInterstitial();
                     }
@@ -345,20 +345,20 @@ namespace MrRight3D
             LevelData levelData = Singleton<GameManager>.Instance.levelData;
             if (levelData != null)
             {
-                int num = levelData.unSavedCollectionNum + levelData.collectionNum;
-                if (num != this._lastCollectNum)
+                int collectNum = levelData.unSavedCollectionNum + levelData.collectionNum;
+                if (collectNum != this._lastCollectNum)
                 {
                     // The pickup pop-up plays at the player only when the count rises by exactly
                     // one. Larger jumps and decreases just update the text.
-                    if (num == (this._lastCollectNum + 1))
+                    if (collectNum == (this._lastCollectNum + 1))
                     {
                         Vector2 playerScreenPoint = Singleton<GameManager>.Instance.GetPlayerScreenPoint();
-                        Vector2 vector2;
-                        RectTransformUtility.ScreenPointToLocalPointInRectangle(this._transform, playerScreenPoint, Singleton<UIManager>.Instance.uiCamera, out vector2);
-                        this.roseAdd.anchoredPosition = vector2;
+                        Vector2 localPoint;
+                        RectTransformUtility.ScreenPointToLocalPointInRectangle(this._transform, playerScreenPoint, Singleton<UIManager>.Instance.uiCamera, out localPoint);
+                        this.roseAdd.anchoredPosition = localPoint;
                         this._roseAnimatorHelper.SetTrigger("play");
                     }
-                    this._lastCollectNum = num;
+                    this._lastCollectNum = collectNum;
                     this.collectionTxt.text = this._lastCollectNum + "/" + levelData.advisedCollectionNum;
                 }
                 if (levelData.curLife != this._lastHeartNum)

@@ -138,7 +138,7 @@ namespace MrRight3D {
             newLevelData.levelIndex = levelIndex;
             // Chapters are 1-based: with LevelPerChapter 10, index 0 to 9 is chapter 1 and index
             // 10 is chapter 2.
-            newLevelData.chapter = Mathf.FloorToInt((float)levelIndex / (float)Const.LevelPerChapter)+1;
+            newLevelData.chapter = Mathf.FloorToInt((float)levelIndex / Const.LevelPerChapter)+1;
             // Uses the 1-based position: with 10 per chapter, index 0 is first and index 9 is
             // last.
             newLevelData.isFirstInChapter = (levelIndex+1) % Const.LevelPerChapter == 1;

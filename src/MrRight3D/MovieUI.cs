@@ -38,35 +38,33 @@ namespace MrRight3D
 
         private void InitializePageScroll()
         {
-            int num = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
-            int count = Singleton<GameManager>.Instance.levelList.Count;
-            int num2 = Singleton<GameManager>.Instance.playerData.AllStar();
-            int num4 = Mathf.CeilToInt(((float) count) / ((float) Const.LevelPerChapter));
+            int passedLevelQty = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
+            int allStar = Singleton<GameManager>.Instance.playerData.AllStar();
             // GetPage is indexed by _passedLvQty, so the scroller must not report more pages than
             // this array has entries.
             this.pageScroll.BindAllPagesInContent(this._passedLvQty.Length);
-            int num5 = this.pageScroll.PageCount();
+            int pageCount = this.pageScroll.PageCount();
             int index = 0;
-            for (int i = 0; i < num5; i++)
+            for (int i = 0; i < pageCount; i++)
             {
-                MovieButton component = this.pageScroll.GetPage(i).GetComponent<MovieButton>();
-                component.RemoveAllClickListeners();
-                Animator animator = component.GetComponent<Animator>();
+                MovieButton movieButton = this.pageScroll.GetPage(i).GetComponent<MovieButton>();
+                movieButton.RemoveAllClickListeners();
+                Animator animator = movieButton.GetComponent<Animator>();
                 animator.enabled = false;
-                if ((num >= this._passedLvQty[i]) && (num2 >= Singleton<GameManager>.Instance.StarNeedByChapterId(component.chapterId)))
+                if ((passedLevelQty >= this._passedLvQty[i]) && (allStar >= Singleton<GameManager>.Instance.StarNeedByChapterId(movieButton.chapterId)))
                 {
-                    component.InitColorButton();
-                    component.AddClickListener(new MovieButton.OnClicked(this.OnMovieBtn));
+                    movieButton.InitColorButton();
+                    movieButton.AddClickListener(new MovieButton.OnClicked(this.OnMovieBtn));
                     // The view starts on the last unlocked page, or on page 0 if none is unlocked.
                     index = i;
                 }
-                else if (component.chapterId > 0)
+                else if (movieButton.chapterId > 0)
                 {
-                    component.InitGreyButton(num2, Singleton<GameManager>.Instance.StarNeedByChapterId(component.chapterId));
+                    movieButton.InitGreyButton(allStar, Singleton<GameManager>.Instance.StarNeedByChapterId(movieButton.chapterId));
                 }
                 else
                 {
-                    component.InitGreyButton();
+                    movieButton.InitGreyButton();
                 }
             }
             this.pageScroll.ReInitialized(index);

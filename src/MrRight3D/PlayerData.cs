@@ -89,7 +89,7 @@ namespace MrRight3D {
             if ((levelIndex%Const.LevelPerChapter) != 0) {
                 return 0;
             }
-            int chapter = Mathf.FloorToInt((float)levelIndex / (float)Const.LevelPerChapter)+1;
+            int chapter = Mathf.FloorToInt((float)levelIndex / Const.LevelPerChapter)+1;
             // Movie numbers skip 5 after chapter 4, since 5 plays after chapter 4's last level;
             // chapter 5 needs movie 6.
             int movieRequired = chapter<=4? chapter: chapter+1;
@@ -101,7 +101,7 @@ namespace MrRight3D {
             if (((levelIndex+1)%Const.LevelPerChapter) != 0) {
                 return 0;
             }
-            int chapter = Mathf.FloorToInt((float)levelIndex / (float)Const.LevelPerChapter)+1;
+            int chapter = Mathf.FloorToInt((float)levelIndex / Const.LevelPerChapter)+1;
             int movieRequired = chapter==4? 5: 0;
             return _lastMovieId < movieRequired? movieRequired: 0;
         }

@@ -55,44 +55,44 @@ namespace MrRight3D
 
         private void InitializePageScroll()
         {
-            int num = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
+            int passedLevelQty = Singleton<GameManager>.Instance.playerData.PassedLevelQty();
             int count = Singleton<GameManager>.Instance.levelList.Count;
-            int num2 = Singleton<GameManager>.Instance.playerData.AllStar();
+            int allStar = Singleton<GameManager>.Instance.playerData.AllStar();
             // This rounds up, so a partial last chapter still gets a page. For example, 25 levels
-            // at 12 per chapter gives 3 pages.
-            int num4 = Mathf.CeilToInt(((float) count) / ((float) Const.LevelPerChapter));
+            // at 10 per chapter gives 3 pages.
+            int chapterCount = Mathf.CeilToInt(((float) count) / Const.LevelPerChapter);
             this.pageScroll.RemoveAllPages();
             int index = 0;
-            for (int i = 0; i < num4; i++)
+            for (int i = 0; i < chapterCount; i++)
             {
-                int num8 = Singleton<GameManager>.Instance.StarNeedByChapterId(i + 1);
+                int starNeed = Singleton<GameManager>.Instance.StarNeedByChapterId(i + 1);
                 // A chapter is reachable once a level inside it has been passed. A chapter whose
                 // first level is exactly the next one unlocks only when enough stars are held. For
-                // example, with 24 levels passed and 12 per chapter, chapter index 2 needs stars.
-                if ((num > (i * Const.LevelPerChapter)) || ((num == (i * Const.LevelPerChapter)) && (num8 <= num2)))
+                // example, with 20 levels passed and 10 per chapter, chapter index 2 needs stars.
+                if ((passedLevelQty > (i * Const.LevelPerChapter)) || ((passedLevelQty == (i * Const.LevelPerChapter)) && (starNeed <= allStar)))
                 {
-                    GameObject original = UnityEngine.Object.Instantiate<GameObject>(this.levelPagePrefab);
-                    this.pageScroll.AddPage(original.GetComponent<RectTransform>());
-                    LevelPage component = original.GetComponent<LevelPage>();
-                    component.AddLevelButtonClickedListener(new LevelPage.OnLevelButtonClicked(this.OnLevelButtonClicked));
-                    component.InitPage(num, i * Const.LevelPerChapter);
+                    GameObject levelPageObject = UnityEngine.Object.Instantiate<GameObject>(this.levelPagePrefab);
+                    this.pageScroll.AddPage(levelPageObject.GetComponent<RectTransform>());
+                    LevelPage levelPage = levelPageObject.GetComponent<LevelPage>();
+                    levelPage.AddLevelButtonClickedListener(new LevelPage.OnLevelButtonClicked(this.OnLevelButtonClicked));
+                    levelPage.InitPage(passedLevelQty, i * Const.LevelPerChapter);
                     index = i;
                 }
                 else
                 {
                     // Needs one image prefab for each chapter index that can be locked.
-                    GameObject obj3 = UnityEngine.Object.Instantiate<GameObject>(this.imagePagePrefabs[i]);
-                    this.pageScroll.AddPage(obj3.GetComponent<RectTransform>());
-                    obj3.GetComponent<MovieButton>().InitGreyButton(num2, num8);
+                    GameObject imagePage = UnityEngine.Object.Instantiate<GameObject>(this.imagePagePrefabs[i]);
+                    this.pageScroll.AddPage(imagePage.GetComponent<RectTransform>());
+                    imagePage.GetComponent<MovieButton>().InitGreyButton(allStar, starNeed);
                 }
             }
             // If every level of the last open chapter is passed but the next chapter is locked by
             // stars, the view moves to that locked page so the star requirement is shown.
-            if (index != (num4 - 1) && num == ((index + 1) * Const.LevelPerChapter))
+            if (index != (chapterCount - 1) && passedLevelQty == ((index + 1) * Const.LevelPerChapter))
             {
                 index++;
             }
-            if ((this._forceIndex >= 0) && (this._forceIndex < num4))
+            if ((this._forceIndex >= 0) && (this._forceIndex < chapterCount))
             {
                 index = this._forceIndex;
             }
@@ -180,10 +180,10 @@ namespace MrRight3D
             RectTransform page = this.pageScroll.GetPage(this.pageScroll.CurrentIndex);
             if (page)
             {
-                Animator component = page.GetComponent<Animator>();
-                if (component)
+                Animator pageAnimator = page.GetComponent<Animator>();
+                if (pageAnimator)
                 {
-                    component.SetBool("Out", true);
+                    pageAnimator.SetBool("Out", true);
                 }
             }
         }
@@ -195,10 +195,9 @@ namespace MrRight3D
 
         public void UseLevelChapter(int levelIndex)
         {
-            // Zero-based chapter. For example, level index 25 at 12 per chapter gives chapter 2.
+            // Zero-based chapter. For example, level index 25 at 10 per chapter gives chapter 2.
             // Out-of-range results are ignored in InitializePageScroll.
-            int num = Mathf.FloorToInt(((float) levelIndex) / ((float) Const.LevelPerChapter));
-            this._forceIndex = num;
+            this._forceIndex = Mathf.FloorToInt(((float) levelIndex) / Const.LevelPerChapter);
         }
 
         private delegate void OnBeforeOutCompleteCall();

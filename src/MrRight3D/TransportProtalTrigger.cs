@@ -256,7 +256,7 @@ namespace MrRight3D
         {
             if (followEffectPrefab != null)
             {
-                GameObject eff = Instantiate(followEffectPrefab) as GameObject;
+                GameObject eff = Instantiate(followEffectPrefab);
                 eff.transform.position = target.transform.position;
                 // Parented to the player so the effect travels with it.
                 eff.transform.parent = target.transform;
