@@ -1,4 +1,4 @@
-// One test a job of the start issue: the host run as a process, driven by typed commands, its print checked.
+// One test a job of the README: the host run as a process, driven by typed commands, its print checked.
 using System;
 using System.Diagnostics;
 using System.IO;

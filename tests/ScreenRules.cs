@@ -1,4 +1,4 @@
-// The first commit's screen rules (back key, chapter unlocking, win stars, game-over types), played through the host.
+// The game's screen rules (back key, chapter unlocking, win stars, game-over types), played through the host.
 using System;
 using System.Linq;
 using MrRight3D;
